@@ -1,0 +1,15 @@
+/*
+ * Code-behind that builds a single flower image sprite from its markup.
+ */
+using System.Windows.Controls;
+
+namespace Beegger
+{
+    public partial class FlowerGoal1 : UserControl
+    {
+        public FlowerGoal1()
+        {
+            InitializeComponent();
+        }
+    }
+}
