@@ -60,7 +60,7 @@ namespace SilverlightUtilLib
             {
                 m_gameCanvas.Children.Add(sprite.UI);
             }
-            sprite.update(TimeSpan.Zero);
+            sprite.placeUI();
         }
 
         public void removeSprite(SpriteWithPhysics sprite, bool removeFromCanvas)

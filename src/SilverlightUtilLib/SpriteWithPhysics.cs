@@ -79,6 +79,11 @@ namespace SilverlightUtilLib
 
         public virtual void update(TimeSpan elapsed)
         {
+            placeUI();
+        }
+
+        internal void placeUI()
+        {
             Canvas.SetLeft(UI, X - m_size.X / 2);
             Canvas.SetTop(UI, Y - m_size.Y / 2);
         }
