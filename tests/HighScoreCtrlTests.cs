@@ -1,5 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using SilverlightUtilLib;
 using Xunit;
@@ -36,5 +39,21 @@ public class HighScoreCtrlTests
         host.Wait(4100);
         Assert.Equal(2, completed);
         Assert.Equal(ClockState.Active, ctrl.Storyboard_Loading.GetCurrentState());
+    }
+
+    [Fact]
+    public void EveryControlLoadsItsXaml()
+    {
+        new PluginHost(new StringWriter());
+        new Beegger.App();
+        var controls = new[] { typeof(Beegger.App).Assembly, typeof(HighScoreCtrl).Assembly }
+            .SelectMany(a => a.GetTypes())
+            .Where(t => t.IsSubclassOf(typeof(UserControl)));
+
+        Assert.Equal(28, controls.Count());
+        foreach (Type type in controls)
+        {
+            Assert.NotNull(((UserControl)Activator.CreateInstance(type)).Content);
+        }
     }
 }
