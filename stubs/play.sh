@@ -5,7 +5,7 @@
 set -e
 cd "$(dirname "$0")/.."
 port=${1:-5080}
-dotnet build Beegger.slnx -v q --nologo > /dev/null
+build=$(dotnet build Beegger.slnx -v q --nologo -clp:ErrorsOnly) || { echo "$build"; exit 1; }
 dotnet stubs/ScoreServer/bin/Debug/net10.0/ScoreServer.dll "http://127.0.0.1:$port" > /dev/null &
 server=$!
 trap 'kill $server' EXIT
