@@ -92,7 +92,6 @@ namespace SilverlightUtilLib
             {
                 removeSprite(sprite, true);
             }
-            m_physicsSimulator.Clear();
         }
 
         public void addMediaElement(string name, string uri)

@@ -17,7 +17,6 @@ namespace FarseerGames.FarseerPhysics.Dynamics
             Inner.BodyType = BodyType.Dynamic;
             Inner.FixedRotation = true;
             Inner.SleepingAllowed = false;
-            Inner.Tag = this;
             Mass = mass;
         }
 
@@ -63,8 +62,6 @@ namespace FarseerGames.FarseerPhysics.Dynamics
                 Mass = mass;
             }
         }
-
-        public object Tag { get; set; }
 
         // Accumulated here and handed to Aether for the next Update only.
         public void ApplyForce(Vector2 force) => Force = Force + force;

@@ -54,16 +54,6 @@ namespace FarseerGames.FarseerPhysics
             });
         }
 
-        public void Clear()
-        {
-            bodies.ForEach(body => body.Removed = true);
-            Defer(() =>
-            {
-                bodies.ForEach(body => world.Remove(body.Inner));
-                bodies.Clear();
-            });
-        }
-
         public void Update(float dt)
         {
             foreach (Body body in bodies)

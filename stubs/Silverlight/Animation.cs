@@ -179,9 +179,13 @@ namespace System.Windows.Media.Animation
     {
     }
 
-    public class DoubleKeyFrame : DependencyObject
+    public class KeyFrame : DependencyObject
     {
         public KeyTime KeyTime { get; set; }
+    }
+
+    public class DoubleKeyFrame : KeyFrame
+    {
         public double Value { get; set; }
     }
 
@@ -189,9 +193,8 @@ namespace System.Windows.Media.Animation
     {
     }
 
-    public class ObjectKeyFrame : DependencyObject
+    public class ObjectKeyFrame : KeyFrame
     {
-        public KeyTime KeyTime { get; set; }
         public object Value { get; set; }
     }
 
@@ -199,10 +202,11 @@ namespace System.Windows.Media.Animation
     {
     }
 
+    // Runs until its last key frame.
     [ContentProperty("KeyFrames")]
-    public class DoubleAnimationUsingKeyFrames : Timeline
+    public class KeyFrameAnimation<TKeyFrame> : Timeline where TKeyFrame : KeyFrame
     {
-        public List<DoubleKeyFrame> KeyFrames { get; } = new List<DoubleKeyFrame>();
+        public List<TKeyFrame> KeyFrames { get; } = new List<TKeyFrame>();
 
         internal override TimeSpan SimpleLength
         {
@@ -210,15 +214,12 @@ namespace System.Windows.Media.Animation
         }
     }
 
-    [ContentProperty("KeyFrames")]
-    public class ObjectAnimationUsingKeyFrames : Timeline
+    public class DoubleAnimationUsingKeyFrames : KeyFrameAnimation<DoubleKeyFrame>
     {
-        public List<ObjectKeyFrame> KeyFrames { get; } = new List<ObjectKeyFrame>();
+    }
 
-        internal override TimeSpan SimpleLength
-        {
-            get { return Duration.HasTimeSpan ? Duration.TimeSpan : KeyFrames.Select(f => f.KeyTime.TimeSpan).DefaultIfEmpty().Max(); }
-        }
+    public class ObjectAnimationUsingKeyFrames : KeyFrameAnimation<ObjectKeyFrame>
+    {
     }
 
     [ContentProperty("Children")]
