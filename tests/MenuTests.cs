@@ -55,8 +55,11 @@ public class MenuTests
     public void QuitGameDuringPlayShowsGameOver()
     {
         var run = new GameRun();
-        run.Do("click Play", "wait 500", "click Quit_Game");
+        run.Do("click Play", "wait 500");
+        Assert.NotNull(run.Shown<LevelScreen>());
+        run.Do("click Quit_Game");
 
+        Assert.Null(run.Shown<LevelScreen>());
         Assert.NotNull(run.Shown<GameOver>());
         Assert.Equal(BeeggerGameManager.GameStates.GameOver, run.Game.GameState);
     }

@@ -175,6 +175,10 @@ namespace SilverlightUtilLib
             {
                 setScores(e.Result);
             }
+            else
+            {
+                MessageBox.Show(e.Error.Message);
+            }
         }
 
         private void setScores(string xmlStr)
