@@ -150,7 +150,7 @@ namespace Beegger
                         foreach (var pathDataXML in pathDataList)
                         {
                             String pathName = (String)pathDataXML.Attribute("Name");
-                            String pathDataStr = (String)((XElement)pathDataXML).Attribute("Data");
+                            String pathDataStr = (String)pathDataXML.Attribute("Data");
 
                             Level.Path pathData = new Level.Path();
 
