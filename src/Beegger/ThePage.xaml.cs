@@ -33,8 +33,6 @@ namespace Beegger
 
                 Vector2 gravity = new Vector2(0, 100);
 
-                // add reference to our LayoutRoot
-                FrameworkElement root = this.FindName("LayoutRoot") as FrameworkElement;
                 Canvas gameSpace = (Canvas)this.FindName("GameSpace");
                 m_gameManager.init(this, gameSpace, gravity, null);
             }

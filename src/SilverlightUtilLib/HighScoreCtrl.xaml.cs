@@ -148,16 +148,13 @@ namespace SilverlightUtilLib
             {
                 gameId = generateGameId(gameName, playerName, score.ToString());
             }
-            DateTime now = System.DateTime.Now;
-            long ticks = now.Ticks; 
-            String ticksS = ticks.ToString();
             string scoreWebSvc_Uri = System.String.Format("http://www.scores.example/ScoreSvc/SubmitScore.aspx?gameName={0}&playerName={1}&score={2}&gameId={3}&count={4}&rnd={5}",
                 Uri.EscapeDataString(gameName ?? ""),
                 Uri.EscapeDataString(playerName ?? ""),
                 score,
                 gameId,
                 ScoreCount,
-                ticksS);
+                DateTime.Now.Ticks);
             WebClient scoreWebSvc = new WebClient();
             scoreWebSvc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(scoreWebSvc_DownloadProgressChanged);
             scoreWebSvc.DownloadStringCompleted += new DownloadStringCompletedEventHandler(scoreWebSvc_DownloadStringCompleted);
