@@ -67,9 +67,9 @@ public class PageManager
                 UIElementState elementState;
                 if(m_uiElementStateMap.TryGetValue(element, out elementState))
                 {
-                    ((Button)element).Width = m_uiElementStateMap[element].Size.X;
-                    ((Button)element).Height = m_uiElementStateMap[element].Size.Y;
-                    ((Button)element).SetValue(Canvas.ZIndexProperty, m_uiElementStateMap[element].ZIndex);
+                    ((Button)element).Width = elementState.Size.X;
+                    ((Button)element).Height = elementState.Size.Y;
+                    ((Button)element).SetValue(Canvas.ZIndexProperty, elementState.ZIndex);
                 }
                 else
                 {
